@@ -103,7 +103,7 @@ namespace Tests
 			using (ServiceHost host = AppServer.Program.Abrir(direccion))
 			{
 				KFdProgr kfd = Conectar(direccion);
-				object datos, parametros = new object[] { "PRG7", "/opt/prg7" }, owner = null;
+				object datos, parametros, owner = null;
 				string error;
 				int n;
 				kfd.AsignaEmpresa(new object[] { "EMP1" });
