@@ -64,7 +64,12 @@ namespace KFdProgrBD
         {
             g_valueA=valueA;
             g_valueB=valueB;
-            // Each call creates a new wrapper, and com is pointed at its channel.
+            // Each call creates a new wrapper, and com is pointed at its channel. The previous
+            // channel, often faulted after a dropped connection, is aborted so it is not left open.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             ServiceWrapper<IKFdProgrWCF> ServiceWrap = new ServiceWrapper<IKFdProgrWCF>(valueA, valueB);
             com = ServiceWrap.Channel;
         }
