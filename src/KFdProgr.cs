@@ -70,8 +70,7 @@ namespace KFdProgrBD
             {
                 ((IClientChannel)com).Abort();
             }
-            ServiceWrapper<IKFdProgrWCF> ServiceWrap = new ServiceWrapper<IKFdProgrWCF>(valueA, valueB);
-            com = ServiceWrap.Channel;
+            com = new ServiceWrapper<IKFdProgrWCF>(valueA, valueB).Channel;
         }
 		private void OnChannelFaulted(object sender, EventArgs e)
         {
@@ -206,7 +205,7 @@ namespace KFdProgrBD
 
             try
             {
-                return com.AS_DataRequest(ProviderName, (object[]) p);
+                return com.AS_DataRequest(ProviderName, p);
             }
             catch (FaultException f)
             {
@@ -217,7 +216,7 @@ namespace KFdProgrBD
                // Only communication failures are retried here. A timeout is reported with the
                // inactivity message and is not retried.
                InicializaServer();
-					return com.AS_DataRequest(ProviderName, (object[]) p);
+					return com.AS_DataRequest(ProviderName, p);
             }
             catch (TimeoutException ex)
             {
@@ -505,8 +504,7 @@ namespace KFdProgrBD
 			try
 		        {
 		            object[] _in = (object[])pDataIN;		            
-		            int ret = com.GenerarRMT( _in );
-		            return ret;
+		            return com.GenerarRMT( _in );
 		        }
 		        catch (FaultException f)
 		        {
