@@ -20,7 +20,7 @@ namespace KFdProgrBD
 		/// Appended after the exception type name when a call is not retried after a timeout or a
 		/// communication failure.
 		/// </summary>
-		string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+		string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 		IKFdProgrWCF com;
 		/// <summary>
 		/// Set by ProgramLogin and replayed by InicializaServer, so a reconnect logs in again with
@@ -37,8 +37,8 @@ namespace KFdProgrBD
         /// Kept by Set_Appserver so InicializaServer can rebuild the channel against the same
         /// endpoint.
         /// </summary>
-        string g_valueA;
-        string g_valueB;		
+        string g_direccion;
+        string g_servicio;		
         		
 		public KFdProgr()
 		{
@@ -51,7 +51,7 @@ namespace KFdProgrBD
 		/// </summary>
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA,g_valueB);
+			Set_Appserver(g_direccion,g_servicio);
 			// This goes through the public ProgramLogin. If the login itself hits a communication
 			// failure or timeout, it returns 0 instead of throwing, so the retry still runs on the
 			// new channel.
@@ -62,8 +62,8 @@ namespace KFdProgrBD
 		}
 		public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA=valueA;
-            g_valueB=valueB;
+            g_direccion=valueA;
+            g_servicio=valueB;
             // Each call creates a new wrapper, and com is pointed at its channel. The previous
             // channel, often faulted after a dropped connection, is aborted so it is not left open.
             if (com != null)
@@ -220,7 +220,7 @@ namespace KFdProgrBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -245,7 +245,7 @@ namespace KFdProgrBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -270,7 +270,7 @@ namespace KFdProgrBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -295,7 +295,7 @@ namespace KFdProgrBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -323,7 +323,7 @@ namespace KFdProgrBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -403,11 +403,11 @@ namespace KFdProgrBD
 				        }
 				        catch (CommunicationException cex)
 				        {
-				            throw new COMException(cex.GetType().FullName + Message);
+				            throw new COMException(cex.GetType().FullName + MensajeInactividad);
 				        }
 				        catch (TimeoutException ex)
 				        {
-				            throw new COMException(ex.GetType().FullName + Message);
+				            throw new COMException(ex.GetType().FullName + MensajeInactividad);
 				        }
 				        catch (Exception e)
 				        {
@@ -431,11 +431,11 @@ namespace KFdProgrBD
 		        }
 		        catch (CommunicationException cex)
 		        {
-		            throw new COMException(cex.GetType().FullName + "  " + Message);
+		            throw new COMException(cex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (TimeoutException ex)
 		        {
-		            throw new COMException(ex.GetType().FullName + "  " + Message);
+		            throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (Exception e)
 		        {
@@ -454,11 +454,11 @@ namespace KFdProgrBD
 		        }
 		        catch (CommunicationException cex)
 		        {
-		            throw new COMException(cex.GetType().FullName + "  " + Message);
+		            throw new COMException(cex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (TimeoutException ex)
 		        {
-		            throw new COMException(ex.GetType().FullName + "  " + Message);
+		            throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (Exception e)
 		        {
@@ -481,11 +481,11 @@ namespace KFdProgrBD
 		        }
 		        catch (CommunicationException cex)
 		        {
-		            throw new COMException(cex.GetType().FullName + "  " + Message);
+		            throw new COMException(cex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (TimeoutException ex)
 		        {
-		            throw new COMException(ex.GetType().FullName + "  " + Message);
+		            throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (Exception e)
 		        {
@@ -512,11 +512,11 @@ namespace KFdProgrBD
 		        }
 		        catch (CommunicationException cex)
 		        {
-		            throw new COMException(cex.GetType().FullName + "  " + Message);
+		            throw new COMException(cex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (TimeoutException ex)
 		        {
-		            throw new COMException(ex.GetType().FullName + "  " + Message);
+		            throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (Exception e)
 		        {
@@ -537,11 +537,11 @@ namespace KFdProgrBD
 		        }
 		        catch (CommunicationException cex)
 		        {
-		            throw new COMException(cex.GetType().FullName + "  " + Message);
+		            throw new COMException(cex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (TimeoutException ex)
 		        {
-		            throw new COMException(ex.GetType().FullName + "  " + Message);
+		            throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
 		        }
 		        catch (Exception e)
 		        {

@@ -8,17 +8,17 @@ using System.ServiceModel.Description;
 namespace KactusDiscovery
 {
 	/// <summary>
-	/// Canal hacia el servicio valueB en la dirección base valueA (p. ej. net.tcp://localhost:8523/).
+	/// Canal hacia el servicio en la dirección base dada (p. ej. net.tcp://localhost:8523/).
 	/// Cada instancia tiene su propia ChannelFactory.
 	/// </summary>
 	public class ServiceWrapper<T>
 	{
 		public T Channel { get; private set; }
 
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string direccion, string servicio)
 		{
 			// El contrato exige sesión (SessionMode.Required), por eso net.tcp sin seguridad.
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(new Uri(new Uri(valueA), valueB)));
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(new Uri(new Uri(direccion), servicio)));
 			KnownTypesOperationBehavior.ApplyTo(factory.Endpoint);
 			Channel = factory.CreateChannel();
 		}
